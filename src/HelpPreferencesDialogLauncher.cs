@@ -55,18 +55,18 @@ namespace NationalInstruments.Help.Preferences
                 if (IsUseOfflineValuePresent)
                 {
                     // Do not remove the whole key-tree here, as the explicitly specified base data remains
-                    using (RegistryKey appKey = Registry.CurrentUser.OpenSubKey(NationalInstruments.Help.Preferences.Constants.CommonHelpKey, true))
+                    using (RegistryKey appKey = Registry.CurrentUser.OpenSubKey(Constants.CommonHelpKey, true))
                     {
-                        appKey.DeleteValue(NationalInstruments.Help.Preferences.Constants.UseOfflineHelpValue);
+                        appKey.DeleteValue(Constants.UseOfflineHelpValue);
                     }
                 }
             }
             else
             {
                 // Use Offline Help as chosen in the dialog
-                using (RegistryKey appKey = Registry.CurrentUser.CreateSubKey(NationalInstruments.Help.Preferences.Constants.CommonHelpKey))
+                using (RegistryKey appKey = Registry.CurrentUser.CreateSubKey(Constants.CommonHelpKey))
                 {
-                    appKey.SetValue(NationalInstruments.Help.Preferences.Constants.UseOfflineHelpValue, true);
+                    appKey.SetValue(Constants.UseOfflineHelpValue, true);
                 }
             }
         }
@@ -75,10 +75,10 @@ namespace NationalInstruments.Help.Preferences
         {
             get 
             {
-                using (RegistryKey appKey = Registry.CurrentUser.OpenSubKey(NationalInstruments.Help.Preferences.Constants.CommonHelpKey))
+                using (RegistryKey appKey = Registry.CurrentUser.OpenSubKey(Constants.CommonHelpKey))
                 {
                     if (appKey != null)
-                        return appKey.GetValueNames().Contains(NationalInstruments.Help.Preferences.Constants.UseOfflineHelpValue);
+                        return appKey.GetValueNames().Contains(Constants.UseOfflineHelpValue);
                     else
                         return false;
                 }
